@@ -117,6 +117,7 @@ namespace TVM
                 p.StartInfo.UseShellExecute = false;
                 p.StartInfo.CreateNoWindow = true;
                 p.Start();
+                p.Dispose();
             }
             catch (Exception ex)
             {

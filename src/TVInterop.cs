@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Runtime.Remoting.Lifetime;
 using Intuit.Ctg.Map;
 using Intuit.Ctg.Map.Security;
 

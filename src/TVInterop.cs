@@ -15,7 +15,6 @@ namespace TVM
     public static class TVInterop
     {
         private static readonly string appDataDir = @"\Intuit\TurboTax\TY23";
-        private static readonly string signatureExtension = ".signature";
 
         private static void Log(string text)
         {
@@ -67,7 +66,6 @@ namespace TVM
             {
                 FileSignatureHandler fsh = new FileSignatureHandler();
                 string PRDINIFilePath = PathFinder.CombineWithAbsolutePathOfCallingAssembly(p);
-                string signatureFile = PRDINIFilePath + signatureExtension;
                 retVar = fsh.IsSignatureValid(PRDINIFilePath);
             }
             catch (Exception ex)

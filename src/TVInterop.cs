@@ -106,10 +106,10 @@ namespace TVM
                 string ngenPath = Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), "ngen.exe");
                 Process p = new Process();
                 p.StartInfo.FileName = ngenPath;
-                string ttaxExeName = PathFinder.CombineWithAbsolutePathOfCallingAssembly("TTAX.DLL");
+                string ttaxDllPath = PathFinder.CombineWithAbsolutePathOfCallingAssembly("TTAX.DLL");
                 // Passing /queue:1 defers native compilation to the background service, so Start
                 // returns without waiting for ngen to finish.
-                p.StartInfo.Arguments = "install " + "\"" + ttaxExeName + "\" " + "/queue:1";
+                p.StartInfo.Arguments = "install " + "\"" + ttaxDllPath + "\" " + "/queue:1";
                 p.StartInfo.WorkingDirectory = PathFinder.GetCompleteExecutingAssemblyDirectory();
                 p.StartInfo.UseShellExecute = false;
                 p.StartInfo.CreateNoWindow = true;
